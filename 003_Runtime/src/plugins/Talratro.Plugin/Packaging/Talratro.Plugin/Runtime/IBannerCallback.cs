@@ -1,0 +1,12 @@
+namespace Talratro
+{
+    public interface IBannerCallback
+    {
+        void OnBannerLoaded();
+        void OnBannerDisplayed();
+        void OnBannerClicked();
+        void OnBannerClosed();
+        void OnBannerFailed(string error);
+        void OnBannerDestroyed();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Talratro
+{
+    public enum InterstitialAdFormat
+    {
+        Banner,
+        Video,
+        All
+    }
+}
