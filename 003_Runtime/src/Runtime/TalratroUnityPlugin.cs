@@ -133,25 +133,4 @@ namespace Talratro
             }
         }
     }
-
-    internal interface ITalratroPlatform
-    {
-        void SetUnityReceiver(string gameObjectName = "TalratroCallbacks");
-        void Init(int accountId, int appId, bool shareGeoLocation, bool testMode, bool isCoppa);
-        bool IsSdkInitialized();
-        void CreateBanner(string placementId, int widthPx, int heightPx, int placement, int autoRefreshSec = 60, bool video = false);
-        void DestroyBanner();
-        void LoadInterstitial(string placementId, int adFormat);
-        bool IsInterstitialReady();
-        void ShowInterstitial();
-        void LoadRewarded(string placementId);
-        bool IsRewardedReady();
-        void ShowRewarded();
-        void SetTestMode(bool testMode);
-        void ShareGeoLocation(bool shouldShare);
-        void SetGlobalOrtbConfig(string targetingParams);
-        void SetGdprConsentString(string gdprConsentString);
-        void SetSubjectToGdpr(bool gdprConsent);
-        void SetSubjectToCoppa(bool coppaConsent);
-    }
 }

@@ -1,0 +1,11 @@
+namespace Talratro
+{
+    public interface ITalratroCallbacks :
+        ISdkInitCallback,
+        IBannerCallback,
+        IBannerVideoCallback,
+        IInterstitialCallback,
+        IRewardedCallback
+    {
+    }
+}
