@@ -107,14 +107,14 @@ namespace Talratro.Tests
             var log = Output(() =>
             {
                 TalratroSdk.CreateBanner("p", AdSize.Banner300X50, BannerPlacement.TopLeft);
-                TalratroSdk.CreateBanner("p", AdSize.LargeBanner, BannerPlacement.Center);
+                TalratroSdk.CreateBanner("p", AdSize.LargeBanner, BannerPlacement.CenterVertical);
                 TalratroSdk.CreateBanner("p", AdSize.FullSizeBanner, BannerPlacement.Fill);
                 TalratroSdk.CreateBanner("p", AdSize.Leaderboard, BannerPlacement.Bottom | BannerPlacement.Right);
             });
 
             AssertLines(log,
                 "createBanner(p, 300, 50, 51, 60, False)",
-                "createBanner(p, 300, 100, 17, 60, False)",
+                "createBanner(p, 300, 100, 16, 60, False)",
                 "createBanner(p, 468, 60, 119, 60, False)",
                 "createBanner(p, 728, 90, 85, 60, False)");
         }
