@@ -11,11 +11,11 @@ namespace Talratro
         Right = 8,
         CenterHorizontal = 16,
         CenterVertical = 32,
-        Center = 48, // CenterVertical + CenterHorizontal
-        FillHorizontal = 12, // Left + Right
-        FillVertical = 3, // Top + Bottom
-        Fill = 15, // Left + Right + Top + Bottom
-        TopLeft = 5, // Top + Left
-        BottomCenter = 18 // Bottom + CenterHorizontal
+        Center = CenterVertical | CenterHorizontal,
+        FillHorizontal = Left | Right,
+        FillVertical = Top | Bottom,
+        Fill = Left | Right | Top | Bottom,
+        TopLeft = Top | Left,
+        BottomCenter = Bottom | CenterHorizontal
     }
 }
