@@ -157,7 +157,7 @@ namespace Talratro
             AllTalratroCallbacks?.BannerVideoUnMuted();
         }
 
-        private void BannerVideoMuted(string error)
+        private void BannerVideoMuted(string cfg)
         {
             BannerVideoCallbacks?.BannerVideoMuted();
             AllTalratroCallbacks?.BannerVideoMuted();
