@@ -118,12 +118,7 @@ namespace Talratro
                 return;
             }
 
-            if (settings == null)
-            {
-                return;
-            }
-
-            if (settings.GetLogLevel == Talratro.TalratroSettings.LogLevel.Debug)
+            if (settings.GetLogLevel == TalratroSettings.LogLevel.Debug)
             {
                 Debug.Log("[Talratro] Initializing SDK with TalratroSettings credentials.");
             }
@@ -160,11 +155,6 @@ namespace Talratro
             bool video = false)
         {
             if (!EnsureSettingsAndPlatform(out var settings))
-            {
-                return;
-            }
-
-            if (settings == null)
             {
                 return;
             }
@@ -236,11 +226,6 @@ namespace Talratro
                 return;
             }
 
-            if (settings == null)
-            {
-                return;
-            }
-
             if (placementId == null)
             {
                 placementId = settings.GetInterstitialPlacementId();
@@ -278,11 +263,6 @@ namespace Talratro
         public static void LoadRewarded(string placementId = null)
         {
             if (!EnsureSettingsAndPlatform(out var settings))
-            {
-                return;
-            }
-
-            if (settings == null)
             {
                 return;
             }
