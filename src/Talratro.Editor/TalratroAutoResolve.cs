@@ -75,7 +75,7 @@ namespace Talratro.Editor
                 try
                 {
                     Directory.Delete(beeAndroidCache, true);
-                    Debug.Log($"[Talratro] Cleared internal Android build cache (Library/Bee/Android) to ensure clean build.");
+                    Debug.Log("[Talratro] Cleared internal Android build cache (Library/Bee/Android) to ensure clean build.");
                 }
                 catch (Exception ex)
                 {
